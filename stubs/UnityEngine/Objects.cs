@@ -81,7 +81,7 @@ namespace UnityEngine
         }
 
         internal static bool IsSerialized(FieldInfo f) =>
-            !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+            !f.IsStatic && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !typeof(Delegate).IsAssignableFrom(f.FieldType)
             && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
@@ -120,7 +120,7 @@ namespace UnityEngine
                     list.Add(CopyValue(item, map));
                 return list;
             }
-            if (!type.IsValueType && type.IsSerializable && !type.Namespace.StartsWith("System"))
+            if (!type.IsValueType && (type.Attributes & TypeAttributes.Serializable) != 0 && !type.Namespace.StartsWith("System"))
             {
                 var copy = Activator.CreateInstance(type, true);
                 CopyFields(v, copy, map);

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a clean engine with the example's scenes registered, and reads what was printed.</summary>
+public abstract class GameTest : IDisposable
+{
+    readonly StringWriter output = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    protected GameTest()
+    {
+        Console.SetOut(output);
+        EngineHost.Reset();
+        Scenes.Register();
+    }
+
+    public void Dispose() => Console.SetOut(console);
+
+    protected string Output => output.ToString();
+
+    protected static PlayerController Load(string scene)
+    {
+        EngineHost.LoadScene(scene);
+        return GameObject.FindGameObjectWithTag("Player")?.GetComponent<PlayerController>();
+    }
+
+    /// <summary>Presses at (x, y), drags to (x + dx, y + dy) and holds for the given time.</summary>
+    protected static void Drag(float x, float y, float dx, float dy, float hold = 0.3f)
+    {
+        EngineHost.Press(x, y);
+        EngineHost.Move(x + dx, y + dy);
+        EngineHost.Run(hold);
+    }
+
+    protected static void Release(float wait)
+    {
+        EngineHost.Release();
+        EngineHost.Run(wait);
+    }
+}
