@@ -30,5 +30,6 @@ public static class Scenes
     static void Level1()
     {
         Level(out var obstacles);
+        Prefabs.Box("Wall", new Vector3(-4.5f, 5, 0), new Vector3(1, 10, 4), Prefabs.WallLayer, obstacles.transform);
     }
 }

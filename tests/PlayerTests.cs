@@ -62,3 +62,59 @@ public class PlayerTests : GameTest
         Assert.False(line.enabled);
     }
 }
+
+public class WallAndPoseTests : GameTest
+{
+    PlayerController FlyToWall()
+    {
+        var player = Load("Level 1");
+        EngineHost.Run(1);
+        Drag(540, 900, 100, -100);
+        Release(1.5f);
+        return player;
+    }
+
+    [Fact]
+    public void FlyingIntoTheWallSticksAndADragAndReleaseJumpsOff()
+    {
+        var player = FlyToWall();
+        Assert.Equal(Status.OnWall, player.playerStatus);
+        Assert.Equal(Side.Left, player.side);
+        Assert.True(player.characterRB.isKinematic);
+        Assert.Equal(-4f, player.leftForeArm.position.x, 2);
+        Assert.Contains("[sound] HoldSfx", Output);
+        var hanging = player.transform.position;
+        EngineHost.Run(1);
+        Assert.Equal(hanging, player.transform.position);
+
+        Drag(540, 900, -100, -100, 0.1f);
+        Release(0.2f);
+        Assert.Equal(Status.InAir, player.playerStatus);
+        Assert.False(player.characterRB.isKinematic);
+        Assert.True(player.characterRB.velocity.x > 0);
+    }
+
+    [Fact]
+    public void PosesFollowStatusAndSideAndAJumpLetsTheRigGo()
+    {
+        var player = FlyToWall();
+        var hips = player.ragdollRBs[1];
+        var leftForeArm = player.ragdollRBs[2];
+        Assert.Equal(new Vector3(0.2f, -0.2f, 0), hips.transform.localPosition);
+        Assert.InRange(leftForeArm.transform.localPosition.y, 0.7f, 1f);
+        Assert.Equal(RigidbodyConstraints.FreezeRotation, leftForeArm.constraints);
+        Assert.Equal(RigidbodyConstraints.None, player.ragdollRBs[3].constraints);
+
+        Drag(540, 900, -100, -100, 0.1f);
+        EngineHost.Release();
+        EngineHost.Run(0.1f);
+        Assert.Equal(RigidbodyConstraints.None, leftForeArm.constraints);
+        Assert.Equal(RigidbodyConstraints.FreezePositionZ, player.characterRB.constraints);
+        Assert.Equal(new Vector3(0.2f, -0.2f, 0), hips.transform.localPosition);
+
+        EngineHost.Run(3);
+        Assert.Equal(Status.Default, player.playerStatus);
+        Assert.Equal(Vector3.zero, hips.transform.localPosition);
+        Assert.Equal(new Vector3(-0.6f, 0.3f, 0), leftForeArm.transform.localPosition);
+    }
+}
