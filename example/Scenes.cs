@@ -11,10 +11,12 @@ public static class Scenes
         Physics.IgnoreLayerCollision(Prefabs.PlayerLayer, Prefabs.PlayerLayer);
         Physics.IgnoreLayerCollision(Prefabs.PlayerLayer, Prefabs.GrappleLayer);
         EngineHost.RegisterScene("Level 1", Level1);
+        EngineHost.RegisterScene("Level 2", Level2);
+        EngineHost.RegisterScene("Level 3", Level3);
     }
 
-    /// <summary>The parts every level has; the level's solid colliders go under the obstacles.</summary>
-    public static PlayerController Level(out GameObject obstacles)
+    /// <summary>The parts every level has, with a finish leading to the next scene; the level's solid colliders go under the obstacles.</summary>
+    public static LevelManager Level(int levelID, string nextScene, out GameObject obstacles)
     {
         var levelManager = Prefabs.LevelManager();
         var player = Prefabs.Player(Start, levelManager);
@@ -22,14 +24,28 @@ public static class Scenes
         Prefabs.Camera(player);
         obstacles = new GameObject("Obstacles");
         Prefabs.TrajectoryDrawer(player, joystick, obstacles);
-        Prefabs.Hud(player, levelManager);
+        var hud = Prefabs.Hud(player, levelManager);
         Prefabs.Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(200, 1, 4), Prefabs.GroundLayer, obstacles.transform);
-        return player;
+        Prefabs.Finish(new Vector3(16, 2, 0), levelID, nextScene, levelManager, hud);
+        return levelManager;
     }
 
     static void Level1()
     {
-        Level(out var obstacles);
+        var levelManager = Level(1, "Level 2", out var obstacles);
+        Prefabs.Coin(new Vector3(3, 3, 0), levelManager);
+        Prefabs.Coin(new Vector3(-2, 2.5f, 0), levelManager);
+        Prefabs.Spikes(new Vector3(10, 0.25f, 0), new Vector3(2, 0.5f, 4));
         Prefabs.Box("Wall", new Vector3(-4.5f, 5, 0), new Vector3(1, 10, 4), Prefabs.WallLayer, obstacles.transform);
+    }
+
+    static void Level2()
+    {
+        Level(2, "Level 3", out var obstacles);
+    }
+
+    static void Level3()
+    {
+        Level(3, "Menu", out var obstacles);
     }
 }
