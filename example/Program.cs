@@ -16,6 +16,8 @@ public static class Program
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scenes.Register();
         EngineHost.LoadScene(args.Length > 0 ? args[0] : "Menu");
+        // The first frame starts the scene's scripts, as before any touch reaches them.
+        EngineHost.Frame();
         string line;
         while ((line = Console.ReadLine()) != null)
         {

@@ -1,6 +1,8 @@
 // The host's part: the example's scenes, built in code from the prefab builders, and the layer
 // settings of the project.
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Scenes
 {
@@ -10,9 +12,57 @@ public static class Scenes
     {
         Physics.IgnoreLayerCollision(Prefabs.PlayerLayer, Prefabs.PlayerLayer);
         Physics.IgnoreLayerCollision(Prefabs.PlayerLayer, Prefabs.GrappleLayer);
+        EngineHost.RegisterScene("Menu", Menu);
         EngineHost.RegisterScene("Level 1", Level1);
         EngineHost.RegisterScene("Level 2", Level2);
         EngineHost.RegisterScene("Level 3", Level3);
+    }
+
+    static CanvasController MenuCanvas(CanvasType type, Transform parent)
+    {
+        var controller = Prefabs.UI(type.ToString(), parent, Vector2.zero, new Vector2(1080, 1920)).AddComponent<CanvasController>();
+        controller.canvasType = type;
+        return controller;
+    }
+
+    static void Switcher(string name, Transform parent, Vector2 position, CanvasType type)
+    {
+        Prefabs.Button(name, parent, position, name).gameObject.AddComponent<CanvasSwitcher>().desiredCanvasTypes = new List<CanvasType> { type };
+    }
+
+    /// <summary>The menu: main menu, level select with two icons a page, and the dev buttons that stay.</summary>
+    static void Menu()
+    {
+        var levelManager = Prefabs.LevelManager();
+        var canvas = Prefabs.Canvas("Menu");
+        Prefabs.Set(canvas.gameObject.AddComponent<CanvasManager>(), "initialCanvasTypes", new List<CanvasType> { CanvasType.MainMenu });
+
+        var mainMenu = MenuCanvas(CanvasType.MainMenu, canvas.transform).transform;
+        var play = Prefabs.Button("Play", mainMenu, new Vector2(0, 100), "Play");
+        play.onClick.AddPersistentListener(play.gameObject.AddComponent<LevelSelectButton>(), "LoadScene", "Level 1");
+        Switcher("Levels", mainMenu, new Vector2(0, -100), CanvasType.LevelSelect);
+
+        var levelSelect = MenuCanvas(CanvasType.LevelSelect, canvas.transform);
+        var levelSelectUI = levelSelect.gameObject.AddComponent<LevelSelectUI>();
+        levelSelectUI.numberOfLevels = 3;
+        levelSelectUI.thisCanvas = canvas.gameObject;
+        levelSelectUI.levelHolder = Prefabs.UI("LevelHolder", levelSelect.transform, Vector2.zero, new Vector2(500, 300));
+        levelSelectUI.iconSpacing = new Vector2(50, 50);
+        var icon = Prefabs.Button("LevelIcon", null, Vector2.zero, "");
+        ((RectTransform)icon.transform).sizeDelta = new Vector2(200, 200);
+        var iconButton = icon.gameObject.AddComponent<LevelSelectButton>();
+        iconButton.levelText = icon.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+        iconButton.lockedSprite = Prefabs.UI("Lock", icon.transform, Vector2.zero, new Vector2(80, 80)).AddComponent<Image>();
+        icon.onClick.AddPersistentListener(iconButton, "LoadScene");
+        EngineHost.MakePrefab(icon.gameObject);
+        levelSelectUI.levelIcon = icon.gameObject;
+        Prefabs.Set(levelSelectUI, "levelManager", levelManager);
+        Switcher("Back", levelSelect.transform, new Vector2(0, -600), CanvasType.MainMenu);
+
+        var universal = MenuCanvas(CanvasType.Universal, canvas.transform);
+        var dev = universal.gameObject.AddComponent<devUI>();
+        for (int i = 1; i <= 3; i++)
+            Prefabs.Button("Dev" + i, universal.transform, new Vector2(-300 + 300 * i, 850), "Dev Level " + i).onClick.AddPersistentListener(dev, "LoadLevel", "Level " + i);
     }
 
     /// <summary>The parts every level has, with a finish leading to the next scene; the level's solid colliders go under the obstacles.</summary>
