@@ -92,6 +92,10 @@ public static class Scenes
     static void Level2()
     {
         Level(2, "Level 3", out var obstacles);
+        Prefabs.Rope("Rope", new Vector3(3, 9, 0), 13, true).gameObject.AddComponent<Obi.ColorFromVelocity>();
+        Prefabs.Rope("PhaseRope", new Vector3(-6, 14, 0), 5, false).gameObject.AddComponent<Obi.ColorFromPhase>();
+        var randomizer = Prefabs.Rope("RandomRope", new Vector3(-8, 14, 0), 5, false).gameObject.AddComponent<Obi.ColorRandomizer>();
+        randomizer.gradient.colors = new[] { Color.red, Color.blue };
     }
 
     static void Level3()

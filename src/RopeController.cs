@@ -27,11 +27,28 @@ public class RopeController : MonoBehaviour
     private void OnEnable()
     {
         playerController.OnReset += ResetRope;
+        solver.OnCollision += OnRopeContact;
     }
 
     private void OnDisable()
     {
         playerController.OnReset -= ResetRope;
+        solver.OnCollision -= OnRopeContact;
+    }
+
+    /// <summary>
+    /// A rope particle touching the player's main collider grabs the rope, at most once a step.
+    /// </summary>
+    void OnRopeContact(ObiSolver s, ObiSolver.ObiCollisionEventArgs e)
+    {
+        foreach (var contact in e.contacts)
+        {
+            if (contact.bodyB == playerController.mainObiCollider)
+            {
+                ConnectToRope(playerController, contact.bodyA);
+                return;
+            }
+        }
     }
 
     void Awake()
