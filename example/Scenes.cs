@@ -96,6 +96,10 @@ public static class Scenes
         Prefabs.Rope("PhaseRope", new Vector3(-6, 14, 0), 5, false).gameObject.AddComponent<Obi.ColorFromPhase>();
         var randomizer = Prefabs.Rope("RandomRope", new Vector3(-8, 14, 0), 5, false).gameObject.AddComponent<Obi.ColorRandomizer>();
         randomizer.gradient.colors = new[] { Color.red, Color.blue };
+        Prefabs.Cannon(new Vector3(-3, 3, 0), 12);
+        Prefabs.Cannon(new Vector3(-14, 4, 0), 12, new Vector3(-14, 4, 0), new Vector3(-20, 4, 0));
+        Prefabs.Bouncer(new Vector3(8, 0.5f, 0), 32);
+        Prefabs.Turbine(new Vector3(11.5f, 3, 0), 8);
     }
 
     static void Level3()
