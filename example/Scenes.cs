@@ -66,10 +66,10 @@ public static class Scenes
     }
 
     /// <summary>The parts every level has, with a finish leading to the next scene; the level's solid colliders go under the obstacles.</summary>
-    public static LevelManager Level(int levelID, string nextScene, out GameObject obstacles)
+    public static LevelManager Level(int levelID, string nextScene, out GameObject obstacles, GameObject grapplePrefab = null)
     {
         var levelManager = Prefabs.LevelManager();
-        var player = Prefabs.Player(Start, levelManager);
+        var player = Prefabs.Player(Start, levelManager, grapplePrefab);
         var joystick = Prefabs.Joystick();
         Prefabs.Camera(player);
         obstacles = new GameObject("Obstacles");
@@ -104,6 +104,10 @@ public static class Scenes
 
     static void Level3()
     {
-        Level(3, "Menu", out var obstacles);
+        Level(3, "Menu", out var obstacles, Prefabs.Grapple());
+        Prefabs.Trampoline(new Vector3(-7, 0.5f, 0));
+        Prefabs.DestructableBox(new Vector3(-9, 1, 0));
+        Prefabs.Harpoon(new Vector3(9, 0.5f, 0), 6);
+        Prefabs.PracticeDummy(new Vector3(-16, 0.8f, 0));
     }
 }
