@@ -99,7 +99,7 @@ public static class Scenes
         Prefabs.Cannon(new Vector3(-3, 3, 0), 12);
         Prefabs.Cannon(new Vector3(-14, 4, 0), 12, new Vector3(-14, 4, 0), new Vector3(-20, 4, 0));
         Prefabs.Bouncer(new Vector3(8, 0.5f, 0), 32);
-        Prefabs.Turbine(new Vector3(11.5f, 3, 0), 8);
+        Prefabs.Turbine(new Vector3(-7, 3, 0), 8);
     }
 
     static void Level3()

@@ -36,6 +36,16 @@ public abstract class GameTest : IDisposable
         EngineHost.Run(hold);
     }
 
+    /// <summary>Loads the scene, waits a second, then jumps with a drag from the screen's middle.</summary>
+    protected static PlayerController LoadAndJump(string scene, float dx, float dy, float wait)
+    {
+        var player = Load(scene);
+        EngineHost.Run(1);
+        Drag(540, 900, dx, dy);
+        Release(wait);
+        return player;
+    }
+
     protected static void Release(float wait)
     {
         EngineHost.Release();

@@ -6,14 +6,7 @@ public class Level3Tests : GameTest
 {
     static GameObject Named(string name) => EngineHost.Objects.First(go => go.name == name);
 
-    static PlayerController Jump(float dx, float dy, float wait)
-    {
-        var player = Load("Level 3");
-        EngineHost.Run(1);
-        Drag(540, 900, dx, dy);
-        Release(wait);
-        return player;
-    }
+    static PlayerController Jump(float dx, float dy, float wait) => LoadAndJump("Level 3", dx, dy, wait);
 
     [Fact]
     public void TrampolinePadUnderTheLandingSinksAndAllComeBackWhenLeft()

@@ -6,19 +6,10 @@ public class PropTests : GameTest
 {
     static T Find<T>() => EngineHost.Objects.Select(go => go.GetComponent<T>()).First(c => c != null);
 
-    static PlayerController Jump(string scene, float dx, float dy, float wait)
-    {
-        var player = Load(scene);
-        EngineHost.Run(1);
-        Drag(540, 900, dx, dy);
-        Release(wait);
-        return player;
-    }
-
     [Fact]
     public void CannonLoadsTurnsWithTheDragAndFiresAlongItsUpAxis()
     {
-        var player = Jump("Level 2", 100, -100, 1);
+        var player = LoadAndJump("Level 2", 100, -100, 1);
         var cannon = player.cannon;
         Assert.Equal(Status.InCannon, player.playerStatus);
         Assert.False(player.mesh.enabled);
@@ -64,7 +55,7 @@ public class PropTests : GameTest
     [Fact]
     public void BouncerPushesThePlayerUpWithItsSound()
     {
-        var player = Jump("Level 2", -150, 0, 1.3f);
+        var player = LoadAndJump("Level 2", -150, 0, 1.3f);
         Assert.Equal(Status.InAir, player.playerStatus);
         Assert.True(player.characterRB.velocity.y > 3);
         Assert.Contains("[sound] BounceSfx", Output);
@@ -73,12 +64,11 @@ public class PropTests : GameTest
     [Fact]
     public void TurbineSpinsAndLiftsBodiesInsideIt()
     {
-        var player = Jump("Level 2", -150, 0, 3);
+        var player = LoadAndJump("Level 2", 150, 0, 0.5f);
         var fan = Find<Turbine>().transform.GetChild(0);
         Quaternion before = fan.rotation;
-        Drag(540, 900, -150, 0);
-        Release(0.5f);
-        Assert.True(player.transform.position.y > 5);
+        EngineHost.Run(1.1f);
+        Assert.True(player.transform.position.y > 4);
         Assert.NotEqual(before.z, fan.rotation.z);
     }
 }

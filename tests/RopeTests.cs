@@ -8,14 +8,7 @@ public class RopeTests : GameTest
     static ObiRope Rope(string name) => EngineHost.Objects.First(go => go.name == name).GetComponent<ObiRope>();
     static Color[] Colors(ObiRope rope) => rope.solverIndices.Select(i => rope.solver.colors[i]).ToArray();
 
-    static PlayerController JumpToRope()
-    {
-        var player = Load("Level 2");
-        EngineHost.Run(1);
-        Drag(540, 900, -100, -100);
-        Release(0.6f);
-        return player;
-    }
+    static PlayerController JumpToRope() => LoadAndJump("Level 2", -100, -100, 0.6f);
 
     [Fact]
     public void TouchingTheRopeGrabsItsNearestPointToSwingOnUntilAReleaseWithCooldown()
