@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, InQuad, OutQuad, InOutQuad, InBounce, OutBounce }
+    public enum Ease { Linear, OutQuad, InBounce, OutBounce }
 
     public delegate void TweenCallback();
 
@@ -64,8 +64,6 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return k;
-                case Ease.InQuad: return k * k;
-                case Ease.InOutQuad: return k < 0.5f ? 2 * k * k : 1 - 2 * (1 - k) * (1 - k);
                 case Ease.InBounce: return 1 - Evaluate(Ease.OutBounce, 1 - k);
                 case Ease.OutBounce:
                     if (k < 1 / 2.75f) return 7.5625f * k * k;

@@ -468,7 +468,6 @@ namespace UnityEngine
         static Dictionary<string, object> values = new Dictionary<string, object>();
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteAll() => values.Clear();
     }
 

@@ -21,7 +21,7 @@ namespace UnityEngine
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
-        public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
+        public override bool Equals(object o) => o is Object u && this == u;
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
 
@@ -205,7 +205,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>()
@@ -253,7 +252,6 @@ namespace UnityEngine
 
         public bool CompareTag(string t) => owner.tag == t;
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
@@ -331,7 +329,6 @@ namespace UnityEngine
         }
 
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
 

@@ -181,7 +181,6 @@ namespace UnityEngine
         public Collider collider;
         public Transform transform => collider.transform;
         public GameObject gameObject => collider.gameObject;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit
@@ -228,7 +227,6 @@ namespace UnityEngine
         }
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) => ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored[layer1, layer2];
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => Raycast(origin, direction, out _, maxDistance, layerMask);
 

@@ -55,7 +55,6 @@ namespace UnityEngine.Events
         [NonSerialized] UnityAction listeners;
 
         public void AddListener(UnityAction call) => listeners += call;
-        public void RemoveListener(UnityAction call) => listeners -= call;
 
         /// <summary>The host's way to wire a scene's button: a method by name, with an optional string argument.</summary>
         public void AddPersistentListener(Object target, string methodName, string argument = null) =>
