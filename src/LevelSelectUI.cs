@@ -40,7 +40,7 @@ public class LevelSelectUI : MonoBehaviour
         // With 9 per page, 9 levels make 1 page and 10 make 2.
         int numberOfPanels = Mathf.CeilToInt((float)numberOfLevels / (float)amountPerPage);
 
-        // GetInt gives 0 when there is no saved progress, so every icon starts locked.
+        // GetInt gives 0 when there is no saved progress, so only level 1 starts unlocked.
         currentUnlockedLevels = PlayerPrefs.GetInt("level");
 
         LoadPanels(numberOfPanels);
@@ -107,8 +107,8 @@ public class LevelSelectUI : MonoBehaviour
             button.levelRequirement = currentLevelCount;
             button.levelSelectUI = this;
 
-            // A saved value of 3 unlocks levels 1 to 3.
-            if (PlayerPrefs.GetInt("level") >= button.levelRequirement)
+            // The level after the saved one is unlocked too: a saved value of 1 unlocks levels 1 and 2.
+            if (PlayerPrefs.GetInt("level") + 1 >= button.levelRequirement)
             {
                 button.levelUnlocked = true;
             }

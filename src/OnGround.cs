@@ -50,10 +50,13 @@ public class OnGround : MovementState
                 playerController.ChangeStatus(movementState);
                 if (playerController.isOnWall)
                     playerController.isOnWall = false;
-                // Reset only after a switch; leaving the ground does not clear the timer, so
-                // contact time accumulates across separate touches.
                 groundedTimer = 0;
             }
+        }
+        else
+        {
+            // Leaving the ground clears the timer, so only continuous contact counts.
+            groundedTimer = 0;
         }
     }
 }

@@ -150,10 +150,10 @@ public class TrajectoryDrawer : MonoBehaviour
             
             if(playerController.playerStatus != Status.InCannon)
             {
-                // The impulse is added once per ragdoll body, e.g. 3 bodies give 3 ×
-                // jumpForceHorizontal. It points against the joystick, so pulling left launches
-                // right.
-                for(int i = 0; i < playerController.ragdollRBs.Length; i++)
+                // The impulse is added once per body that the jump pushes, all but the last, e.g.
+                // 4 bodies give 3 × jumpForceHorizontal. It points against the joystick, so pulling
+                // left launches right.
+                for(int i = 0; i < playerController.ragdollRBs.Length - 1; i++)
                 {
                     dummyRb.AddForce(playerController.jumpForceHorizontal * -joystick.Direction.x, playerController.jumpForceVertical * -joystick.Direction.y, 0f, ForceMode.Impulse);
                 }
@@ -161,9 +161,9 @@ public class TrajectoryDrawer : MonoBehaviour
             }
             else
             {
-                // The cannon impulse along the cannon's up axis is added once fewer than the
-                // ragdoll body count.
-                for (int i = 0; i < playerController.ragdollRBs.Length - 1; i++)
+                // The cannon impulse along the cannon's up axis is added once per ragdoll body,
+                // as the cannon pushes them all.
+                for (int i = 0; i < playerController.ragdollRBs.Length; i++)
                 {
                     dummyRb.AddForce((playerController.cannon.transform.up) * playerController.cannon.cannonForce, ForceMode.Impulse);
                 }

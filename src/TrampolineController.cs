@@ -27,17 +27,17 @@ public class TrampolineController : MonoBehaviour
     {
         if (other.CompareTag("Root"))
         {
-            // Hits more than 1 unit left of centre press the right pad, more than 1 unit right
-            // press the left pad, and anything between presses the centre.
+            // Hits more than 1 unit left of centre press the left pad, more than 1 unit right
+            // press the right pad, and anything between presses the centre.
             if (transform.position.x - other.transform.position.x > 1.0f)
-            {
-                tToMove = trampolineRight;
-                side = BounceSide.Right;
-            }
-            else if (transform.position.x - other.transform.position.x < -1.0f)
             {
                 tToMove = trampolineLeft;
                 side = BounceSide.Left;
+            }
+            else if (transform.position.x - other.transform.position.x < -1.0f)
+            {
+                tToMove = trampolineRight;
+                side = BounceSide.Right;
             }
             else
             {

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -50,5 +52,20 @@ public abstract class GameTest : IDisposable
     {
         EngineHost.Release();
         EngineHost.Run(wait);
+    }
+
+    /// <summary>Releases and follows the flight for the given time: the line's points for that time lie on its path.</summary>
+    protected static void ReleaseAlongTheLine(PlayerController player, float time)
+    {
+        var line = player.trajectoryDrawer.GetComponent<LineRenderer>();
+        var points = Enumerable.Range(0, (int)(time / Time.fixedDeltaTime)).Select(line.GetPosition).ToList();
+        var path = new List<Vector3>();
+        EngineHost.Release();
+        for (float t = 0; t < time + 0.05f; t += EngineHost.FrameTime)
+        {
+            EngineHost.Frame();
+            path.Add(player.transform.position);
+        }
+        Assert.All(points, p => Assert.InRange(path.Min(q => Vector3.Distance(p, q)), 0f, 0.05f));
     }
 }

@@ -22,6 +22,21 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
+    public void TheLeftPadSinksUnderALandingOnTheLeftEndAndTheRightPadOnTheRightEnd()
+    {
+        var player = Load("Level 3");
+        var pads = Named("Trampoline").transform;
+        EngineHost.Run(0.5f);
+        foreach (var (x, pad) in new[] { (-8.2f, 0), (-5.8f, 2) })
+        {
+            player.transform.position = new Vector3(x, 3, 0);
+            EngineHost.Run(1);
+            for (int i = 0; i < 3; i++)
+                Assert.True(pads.GetChild(i).position.y < 0 == (i == pad));
+        }
+    }
+
+    [Fact]
     public void DestructableBoxBreaksOnceOnAFastHitAndItsPiecesFlyAndVanish()
     {
         Jump(100, -100, 2);

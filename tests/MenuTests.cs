@@ -10,6 +10,7 @@ public class MenuTests : GameTest
 {
     static string Scene => SceneManager.GetActiveScene().name;
     static List<string> ActiveCanvases => EngineHost.Objects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<CanvasController>()).Where(c => c != null).Select(c => c.name).ToList();
+    static List<LevelSelectButton> Icons => EngineHost.Objects.Select(go => go.GetComponent<LevelSelectButton>()).Where(b => b != null && b.levelRequirement > 0).ToList();
     static Button ButtonLabelled(string text) => EngineHost.Objects.Select(go => go.GetComponent<Button>()).Last(b => b != null && b.isActiveAndEnabled && b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == text);
 
     static void OpenMenu(string click)
@@ -24,12 +25,14 @@ public class MenuTests : GameTest
     [Fact]
     public void LevelSelectBuildsPagesOfIconsLockedBySavedProgressAndSwipes()
     {
+        OpenMenu("Levels");
+        Assert.Equal(new[] { true, false, false }, Icons.Select(i => i.GetComponent<Button>().interactable));
         PlayerPrefs.SetInt("level", 1);
         OpenMenu("Levels");
-        var icons = EngineHost.Objects.Select(go => go.GetComponent<LevelSelectButton>()).Where(b => b != null && b.levelRequirement > 0).ToList();
+        var icons = Icons;
         Assert.Equal(new[] { "Level 1", "Level 2", "Level 3" }, icons.Select(i => i.levelText.text));
-        Assert.Equal(new[] { true, false, false }, icons.Select(i => i.GetComponent<Button>().interactable));
-        Assert.Equal(new[] { false, true, true }, icons.Select(i => i.lockedSprite.enabled));
+        Assert.Equal(new[] { true, true, false }, icons.Select(i => i.GetComponent<Button>().interactable));
+        Assert.Equal(new[] { false, false, true }, icons.Select(i => i.lockedSprite.enabled));
         Assert.Equal(new[] { "Page-1", "Page-1", "Page-2" }, icons.Select(i => i.transform.parent.name));
 
         var holder = icons[0].transform.parent.parent;
@@ -42,12 +45,12 @@ public class MenuTests : GameTest
             Assert.Equal(x, holder.localPosition.x, 1);
         }
 
-        EngineHost.Click(ButtonLabelled("Level 2"));
+        EngineHost.Click(ButtonLabelled("Level 3"));
         EngineHost.Frame();
         Assert.Equal("Menu", Scene);
-        EngineHost.Click(ButtonLabelled("Level 1"));
+        EngineHost.Click(ButtonLabelled("Level 2"));
         EngineHost.Frame();
-        Assert.Equal("Level 1", Scene);
+        Assert.Equal("Level 2", Scene);
     }
 
     [Fact]

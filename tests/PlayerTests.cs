@@ -58,8 +58,36 @@ public class PlayerTests : GameTest
         Assert.True(top.y > player.transform.position.y + 0.5f);
         Assert.Equal(Status.Default, player.playerStatus);
 
-        Release(0.1f);
+        ReleaseAlongTheLine(player, 0.4f);
         Assert.False(line.enabled);
+    }
+
+    /// <summary>Drags, releases and returns the time from touchdown to Default.</summary>
+    static float LandingDelay(PlayerController player, float dx)
+    {
+        Drag(540, 900, dx, -100);
+        EngineHost.Release();
+        float t = 0, landed = -1;
+        bool falling = false;
+        while (landed < 0 || player.playerStatus != Status.Default)
+        {
+            EngineHost.Frame();
+            t += EngineHost.FrameTime;
+            falling |= player.characterRB.velocity.y < -1;
+            if (falling && landed < 0 && player.characterRB.velocity.y == 0)
+                landed = t;
+        }
+        return t - landed;
+    }
+
+    [Fact]
+    public void LandingSwitchesToDefaultHalfASecondAfterTouchdownWhateverTheStandingTime()
+    {
+        var player = Load("Level 1");
+        EngineHost.Run(1);
+        Assert.InRange(LandingDelay(player, -100), 0.45f, 0.55f);
+        EngineHost.Run(1.25f);
+        Assert.InRange(LandingDelay(player, 100), 0.45f, 0.55f);
     }
 }
 

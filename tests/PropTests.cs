@@ -37,6 +37,19 @@ public class PropTests : GameTest
     }
 
     [Fact]
+    public void CannonPreviewLiesOnTheRealFlight()
+    {
+        var player = LoadAndJump("Level 2", 100, -100, 1);
+        Assert.Equal(Status.InCannon, player.playerStatus);
+        EngineHost.Press(540, 900);
+        EngineHost.Frame();
+        EngineHost.Move(440, 800);
+        EngineHost.Run(0.3f);
+        ReleaseAlongTheLine(player, 0.4f);
+        Assert.Equal(Status.InAir, player.playerStatus);
+    }
+
+    [Fact]
     public void MovingCannonLoopsThroughItsPoints()
     {
         Load("Level 2");
