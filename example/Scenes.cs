@@ -46,10 +46,10 @@ public static class Scenes
         var levelSelectUI = levelSelect.gameObject.AddComponent<LevelSelectUI>();
         levelSelectUI.numberOfLevels = 3;
         levelSelectUI.thisCanvas = canvas.gameObject;
-        levelSelectUI.levelHolder = Prefabs.UI("LevelHolder", levelSelect.transform, Vector2.zero, new Vector2(500, 300));
+        levelSelectUI.levelHolder = Prefabs.UI("LevelHolder", levelSelect.transform, Vector2.zero, new Vector2(1080, 500));
         levelSelectUI.iconSpacing = new Vector2(50, 50);
         var icon = Prefabs.Button("LevelIcon", null, Vector2.zero, "");
-        ((RectTransform)icon.transform).sizeDelta = new Vector2(200, 200);
+        ((RectTransform)icon.transform).sizeDelta = new Vector2(400, 400);
         var iconButton = icon.gameObject.AddComponent<LevelSelectButton>();
         iconButton.levelText = icon.GetComponentInChildren<TMPro.TextMeshProUGUI>();
         iconButton.lockedSprite = Prefabs.UI("Lock", icon.transform, Vector2.zero, new Vector2(80, 80)).AddComponent<Image>();
@@ -96,7 +96,7 @@ public static class Scenes
         Prefabs.Rope("PhaseRope", new Vector3(-6, 14, 0), 5, false).gameObject.AddComponent<Obi.ColorFromPhase>();
         var randomizer = Prefabs.Rope("RandomRope", new Vector3(-8, 14, 0), 5, false).gameObject.AddComponent<Obi.ColorRandomizer>();
         randomizer.gradient.colors = new[] { Color.red, Color.blue };
-        Prefabs.Cannon(new Vector3(-3, 3, 0), 12);
+        Prefabs.Cannon(new Vector3(-4.5f, 4, 0), 12);
         Prefabs.Cannon(new Vector3(-14, 4, 0), 12, new Vector3(-14, 4, 0), new Vector3(-20, 4, 0));
         Prefabs.Bouncer(new Vector3(8, 0.5f, 0), 32);
         Prefabs.Turbine(new Vector3(-7, 3, 0), 8);
@@ -107,7 +107,7 @@ public static class Scenes
         Level(3, "Menu", out var obstacles, Prefabs.Grapple());
         Prefabs.Trampoline(new Vector3(-7, 0.5f, 0));
         Prefabs.DestructableBox(new Vector3(-9, 1, 0));
-        Prefabs.Harpoon(new Vector3(9, 0.5f, 0), 6);
+        Prefabs.Harpoon(new Vector3(9, 5, 0), 6);
         Prefabs.PracticeDummy(new Vector3(-16, 0.8f, 0));
     }
 }

@@ -58,7 +58,7 @@ public class Level3Tests : GameTest
     [Fact]
     public void HarpoonShootsAtThePlayerCarriesItBackLetsGoAndReloads()
     {
-        var player = Jump(-100, -100, 0);
+        var player = Jump(-60, -140, 0);
         var harpoon = Named("Harpoon").GetComponent<Harpoon>();
         float shot = 0;
         for (int i = 0; i < 120 && !harpoon.harpoonShot; i++, shot += EngineHost.FrameTime)
@@ -79,6 +79,16 @@ public class Level3Tests : GameTest
         Assert.True(harpoon.harpoonShot);
         EngineHost.Run(1);
         Assert.False(harpoon.harpoonShot);
+
+        var aim = harpoon.transform.rotation.z;
+        EngineHost.Run(3);
+        Assert.NotEqual(aim, harpoon.transform.rotation.z);
+        Assert.False(harpoon.caughtPlayer);
+        Assert.Equal(Status.Default, player.playerStatus);
+        Drag(540, 900, -100, -100);
+        Release(0.3f);
+        Assert.Equal(Status.InAir, player.playerStatus);
+        Assert.True(player.transform.position.x > muzzle.x + 1);
     }
 
     [Fact]

@@ -36,13 +36,15 @@ public class MenuTests : GameTest
         Assert.Equal(new[] { "Page-1", "Page-1", "Page-2" }, icons.Select(i => i.transform.parent.name));
 
         var holder = icons[0].transform.parent.parent;
-        foreach (var (to, x) in new[] { (500f, -500f), (500f, -500f), (1100f, 0f), (850f, 0f) })
+        Assert.True(icons[1].transform.position.x - icons[0].transform.position.x >= 400);
+        foreach (var (to, x) in new[] { (850f, 0f), (300f, -1080f), (300f, -1080f), (1100f, 0f) })
         {
             EngineHost.Press(800, 900);
             EngineHost.Frame();
             EngineHost.Move(to, 900);
             Release(0.5f);
             Assert.Equal(x, holder.localPosition.x, 1);
+            Assert.Equal(new[] { x == 0, x == 0, x != 0 }, icons.Select(i => Mathf.Abs(i.transform.position.x) < 540));
         }
 
         EngineHost.Click(ButtonLabelled("Level 3"));

@@ -9,7 +9,7 @@ public class PropTests : GameTest
     [Fact]
     public void CannonLoadsTurnsWithTheDragAndFiresAlongItsUpAxis()
     {
-        var player = LoadAndJump("Level 2", 100, -100, 1);
+        var player = LoadAndJump("Level 2", 100, -100, 3);
         var cannon = player.cannon;
         Assert.Equal(Status.InCannon, player.playerStatus);
         Assert.False(player.mesh.enabled);
@@ -30,7 +30,7 @@ public class PropTests : GameTest
         Assert.True(player.mesh.enabled);
         Assert.True(player.characterRB.velocity.x < -5);
         Assert.Contains("[sound] CannonSfx", Output);
-        Assert.Contains("[particles] CannonParticles(Clone) at (-4.00, 3.00)", Output);
+        Assert.Contains("[particles] CannonParticles(Clone) at (-5.50, 4.00)", Output);
         Assert.Contains("[vibrate] default", Output);
         EngineHost.Run(1.5f);
         Assert.Equal(80f, player.vrCam.m_Lens.FieldOfView);

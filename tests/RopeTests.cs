@@ -22,7 +22,7 @@ public class RopeTests : GameTest
 
         Vector3 anchor = rope.GetParticlePosition(rope.solverIndices[0]);
         float left = float.MaxValue, right = float.MinValue;
-        for (int i = 0; i < 40; i++)
+        for (int i = 0; i < 160; i++)
         {
             EngineHost.Run(0.05f);
             Assert.InRange(Vector3.Distance(anchor, player.leftForeArm.position), 5.5f, 6.05f);
@@ -30,6 +30,7 @@ public class RopeTests : GameTest
             right = Mathf.Max(right, player.transform.position.x);
         }
         Assert.True(right > anchor.x + 1 && left < right - 2);
+        Assert.Equal(Status.OnSling, player.playerStatus);
 
         Drag(540, 900, -100, -100, 0.1f);
         Release(0.1f);

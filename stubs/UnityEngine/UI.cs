@@ -1,5 +1,5 @@
 // Stand-in for the game engine's UI: rect transforms with centred pivots and anchors, canvases,
-// canvas groups, buttons, sliders, images, grid layouts (settings only) and UnityEvents.
+// canvas groups, buttons, sliders, images, grid layouts and UnityEvents.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -97,10 +97,27 @@ namespace UnityEngine.UI
         public Color color = Color.white;
     }
 
+    /// <summary>
+    /// Places its active children in cells, as many columns as fit its width, once a frame; the
+    /// block is centred, as childAlignment MiddleCenter (the only one the scripts set) wants.
+    /// </summary>
     public class GridLayoutGroup : MonoBehaviour
     {
         public Vector2 cellSize;
         public Vector2 spacing;
         public TextAnchor childAlignment;
+
+        void LateUpdate()
+        {
+            var cells = new List<RectTransform>();
+            foreach (Transform child in transform)
+                if (child.gameObject.activeSelf)
+                    cells.Add((RectTransform)child);
+            var step = cellSize + spacing;
+            int columns = Mathf.Clamp(Mathf.FloorToInt((((RectTransform)transform).rect.width + spacing.x) / step.x), 1, Math.Max(cells.Count, 1));
+            int rows = (cells.Count + columns - 1) / columns;
+            for (int i = 0; i < cells.Count; i++)
+                cells[i].anchoredPosition = new Vector2((i % columns - (columns - 1) / 2f) * step.x, ((rows - 1) / 2f - i / columns) * step.y);
+        }
     }
 }
