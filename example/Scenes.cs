@@ -99,12 +99,14 @@ public static class Scenes
         Prefabs.Cannon(new Vector3(-4.5f, 4, 0), 12);
         Prefabs.Cannon(new Vector3(-14, 4, 0), 12, new Vector3(-14, 4, 0), new Vector3(-20, 4, 0));
         Prefabs.Bouncer(new Vector3(8, 0.5f, 0), 32);
-        Prefabs.Turbine(new Vector3(-7, 3, 0), 8);
+        Prefabs.Turbine(new Vector3(-7, 3, 0), 32);
     }
 
     static void Level3()
     {
         Level(3, "Menu", out var obstacles, Prefabs.Grapple());
+        // The grapple holds on tagged surfaces only, neither ground nor untagged ones.
+        Prefabs.Box("GrappleWall", new Vector3(-12.5f, 11, 0), new Vector3(1, 10, 4), Prefabs.WallLayer, obstacles.transform).tag = "Wall";
         Prefabs.Trampoline(new Vector3(-7, 0.5f, 0));
         Prefabs.DestructableBox(new Vector3(-9, 1, 0));
         Prefabs.Harpoon(new Vector3(9, 5, 0), 6);

@@ -9,14 +9,14 @@ public class Bouncer : MonoBehaviour
     
     private void Update()
     {
-        Debug.DrawLine(transform.position, transform.up * bounceForce);
+        Debug.DrawLine(transform.position, transform.position + transform.up * bounceForce);
     }
 
     private void OnTriggerEnter(Collider other)
     {
         // The pushed body is always other.attachedRigidbody, so a trigger hit by a collider with
         // no rigidbody cannot be handled here.
-        if (!other.CompareTag("Ragdoll") || !other.CompareTag("Root"))
+        if (!other.CompareTag("Ragdoll") && !other.CompareTag("Root"))
         {
             if (!conserveMomentum)
             {

@@ -76,7 +76,7 @@ public class CanvasManager : MonoBehaviour
             }
 
             CanvasController canvasController = canvasControllerList.Find(x => x.canvasType == type);
-            if (activeCanvases != null)
+            if (canvasController != null)
             {
                 for (int i = 0; i < activeCanvases.Count; i++)
                 {

@@ -20,7 +20,7 @@ public class Grapple : MonoBehaviour
     /// </summary>
     private void OnCollisionEnter(Collision other)
     {
-        if (!other.collider.CompareTag("Ground") || !other.collider.CompareTag("Untagged"))
+        if (!other.collider.CompareTag("Ground") && !other.collider.CompareTag("Untagged"))
         {
             // hitPoint must be set before the pull starts, because the pull reads it.
             belt.hitPoint = transform.position;

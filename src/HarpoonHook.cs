@@ -26,7 +26,8 @@ public class HarpoonHook : MonoBehaviour
             if (pullTimer > pullTime)
             {
                 harpoon.PullHookHandler();
-                pullTimer = 0.0f;
+                // One pull a shot: the timer starts again only once the hook is reloaded.
+                pullTimer = float.NegativeInfinity;
                 return;
             }
         }

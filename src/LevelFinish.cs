@@ -51,6 +51,17 @@ public class LevelFinish : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Leaving before the finish starts the stay over; after it the timer stays below zero.
+    /// </summary>
+    private void OnTriggerExit(Collider other)
+    {
+        if (other.CompareTag("Player") && timerToNextLevel > 0)
+        {
+            timerToNextLevel = 0.0f;
+        }
+    }
+
     private void LaunchFireWorks()
     {
         for (int i = 0; i < fireworkPositions.Length; i++)

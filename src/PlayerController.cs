@@ -228,8 +228,7 @@ public class PlayerController : MonoBehaviour
     #region Total Player 
     public void ResetVelocity()
     {
-        // The last ragdoll body is excluded from the reset.
-        for (int i = 0; i < ragdollRBs.Length - 1; i++)
+        for (int i = 0; i < ragdollRBs.Length; i++)
         {
             ragdollRBs[i].velocity = Vector3.zero;
         }

@@ -61,6 +61,7 @@ public class PlayerInput : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             inputStartPosition = Input.mousePosition;
+            hasSwiped = false;
         }
 
         if (Input.GetMouseButton(0) && !hasSwiped)

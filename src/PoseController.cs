@@ -127,6 +127,8 @@ public class PoseController : MonoBehaviour
     //Set each body part according to the array positions and rotations
     public void SetPose(Pose _pose)
     {
+        // The lerps of an earlier pose still running are stopped, so only this pose moves the bodies.
+        StopAllCoroutines();
         // Each body is set kinematic only briefly in the same frame and then restored with its
         // earlier velocity; the lerps keep moving the transforms afterwards.
         for (int i = 0; i < playerController.ragdollRBs.Length; i++)

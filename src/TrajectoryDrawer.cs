@@ -42,6 +42,7 @@ public class TrajectoryDrawer : MonoBehaviour
         else
         {
             Destroy(this);
+            return;
         }
 
         // With auto simulation off the main scene stops stepping on its own, so FixedUpdate must

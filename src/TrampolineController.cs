@@ -79,11 +79,12 @@ public class TrampolineController : MonoBehaviour
         
         while (fLerp < 1)
         {
-            tToMove.position = Vector3.Slerp(pos, targetPos, fLerp);
+            tToMove.position = Vector3.Lerp(pos, targetPos, fLerp);
             // Speed 4 makes a press about 0.25 s; the reset uses 9, about 0.11 s.
             fLerp += Time.deltaTime * 4;
             yield return null;
         }
+        tToMove.position = targetPos;
         
         
     }
@@ -101,12 +102,15 @@ public class TrampolineController : MonoBehaviour
         
         while (fLerp < 1)
         {
-            trampolineCenter.position = Vector3.Slerp(cPos, defaultPosC, fLerp);
-            trampolineLeft.position = Vector3.Slerp(lPos, defaultPosL, fLerp);
-            trampolineRight.position = Vector3.Slerp(rPos, defaultPosR, fLerp);
+            trampolineCenter.position = Vector3.Lerp(cPos, defaultPosC, fLerp);
+            trampolineLeft.position = Vector3.Lerp(lPos, defaultPosL, fLerp);
+            trampolineRight.position = Vector3.Lerp(rPos, defaultPosR, fLerp);
             fLerp += Time.deltaTime * 9;
             yield return null;
         }
+        trampolineCenter.position = defaultPosC;
+        trampolineLeft.position = defaultPosL;
+        trampolineRight.position = defaultPosR;
         
         
     }

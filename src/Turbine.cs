@@ -14,7 +14,7 @@ public class Turbine : MonoBehaviour
     private void OnTriggerStay(Collider other)
     {
         // Acceleration mode ignores mass, so every body feels the same push upward from the fan.
-        if (!other.CompareTag("Ragdoll") || !other.CompareTag("Root"))
+        if (!other.CompareTag("Ragdoll") && !other.CompareTag("Root"))
         {
             other.attachedRigidbody.AddForce(transform.up * windForce, ForceMode.Acceleration);
         }

@@ -61,7 +61,7 @@ public static class UIAnimator
 
         // The resting position is captured before the object is moved off screen, because it is
         // the target the tween returns to.
-        Vector3 originalPos = gameObject.transform.localPosition;
+        Vector3 originalPos = objectRT.anchoredPosition;
         Vector3 outPos = gameObject.transform.localPosition;
 
         switch (moveInFrom)
@@ -343,6 +343,8 @@ public static class UIAnimator
 
     public static void FadeIn(CanvasGroup canvasGroup, Ease easeType, float targetAlpha, float duration)
     {
+        // A fade still running, such as a FadeOut that would hide the group when done, is stopped.
+        canvasGroup.DOKill();
         // Alpha is zeroed only when the object is inactive. A group that is already visible fades
         // from its current alpha instead of jumping to zero.
         if (!canvasGroup.gameObject.activeSelf)

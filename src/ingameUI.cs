@@ -42,6 +42,7 @@ public class ingameUI : MonoBehaviour
     private void OnDisable() 
     {
         playerController.OnReset -= UpdateLifeBar;
+        levelManager.OnCoinCollected -= UpdateCoinUI;
     }
 
     /// <summary>

@@ -13,12 +13,15 @@ public class Level3Tests : GameTest
     {
         Jump(100, -100, 2);
         var pads = Named("Trampoline").transform;
-        Assert.InRange(pads.GetChild(1).position.y, -1.5f, -1.2f);
+        Assert.Equal(-1.5f, pads.GetChild(1).position.y, 4);
         Assert.Equal(0.5f, pads.GetChild(0).position.y);
 
         Drag(540, 900, 150, -100);
-        Release(0.5f);
-        Assert.InRange(pads.GetChild(1).position.y, 0.4f, 0.5f);
+        EngineHost.Release();
+        // Straight back up, all the way.
+        for (int i = 0; i < 30; i++, EngineHost.Frame())
+            Assert.Equal(-7f, pads.GetChild(1).position.x, 4);
+        Assert.Equal(0.5f, pads.GetChild(1).position.y, 4);
     }
 
     [Fact]
@@ -92,20 +95,44 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
-    public void ReleaseInTheAirThrowsTheGrappleThatPullsThePlayerToItsHit()
+    public void HarpoonPullsOnceAShotSoTheNextShotRightAfterTheReloadKeepsItsCatch()
+    {
+        var player = Load("Level 3");
+        var harpoon = Named("Harpoon").GetComponent<Harpoon>();
+        for (int shot = 0; shot < 2; shot++)
+        {
+            for (int i = 0; i < 300 && !harpoon.harpoonShot; i++)
+            {
+                player.transform.position = harpoon.transform.position + harpoon.transform.up * 3;
+                EngineHost.Frame();
+            }
+            EngineHost.Run(1.9f);
+            Assert.True(harpoon.harpoonShot && harpoon.caughtPlayer);
+            EngineHost.Run(2.7f);
+            Assert.False(harpoon.harpoonShot);
+        }
+    }
+
+    [Fact]
+    public void ReleaseInTheAirThrowsTheGrappleThatPullsThePlayerToATaggedHitButNotToTheFloor()
     {
         var player = Jump(100, -100, 0.2f);
         Assert.Null(EngineHost.Objects.FirstOrDefault(go => go.name == "Grapple(Clone)"));
-        EngineHost.Press(540, 900);
+        Drag(540, 900, 0, 100, 0.1f);
+        Release(0.3f);
+        var floorHit = Named("Grapple(Clone)").GetComponent<Grapple>();
+        Assert.True(floorHit.transform.position.y < 0.5f);
+        Assert.False(floorHit.grappleRb.isKinematic);
+
+        Drag(540, 900, 100, -100, 0.1f);
         Release(0.1f);
         var grapple = Named("Grapple(Clone)").GetComponent<Grapple>();
         Assert.True(grapple.grappleRb.velocity.x < -10 && grapple.grappleRb.velocity.y > 5);
-
-        EngineHost.Run(4.5f);
+        EngineHost.Run(0.5f);
         Assert.True(grapple.grappleRb.isKinematic);
         Assert.Equal(RigidbodyConstraints.FreezeAll, grapple.grappleRb.constraints);
-        EngineHost.Run(1.2f);
-        Assert.InRange(player.transform.position.x - grapple.transform.position.x, -1.5f, 1.5f);
+        EngineHost.Run(0.75f);
+        Assert.InRange(Vector3.Distance(player.transform.position, grapple.transform.position), 0f, 0.5f);
     }
 
     [Fact]

@@ -135,5 +135,14 @@ public class MenuTests : GameTest
         EngineHost.Run(0.25f);
         Assert.Equal(0f, group.alpha);
         Assert.False(panel.activeSelf);
+
+        UIAnimator.FadeIn(group, Ease.Linear, 0.8f, 0.2f);
+        EngineHost.Run(0.25f);
+        UIAnimator.FadeOut(group, Ease.Linear, 0.2f);
+        EngineHost.Run(0.1f);
+        UIAnimator.FadeIn(group, Ease.Linear, 0.8f, 0.2f);
+        EngineHost.Run(0.25f);
+        Assert.True(panel.activeSelf);
+        Assert.Equal(0.8f, group.alpha, 3);
     }
 }

@@ -72,15 +72,25 @@ public class PropTests : GameTest
         Assert.Equal(Status.InAir, player.playerStatus);
         Assert.True(player.characterRB.velocity.y > 3);
         Assert.Contains("[sound] BounceSfx", Output);
+
+        // Set down on it, the player gets one push, bounceForce 32 on its mass 4, not one a collider.
+        player.transform.position = new Vector3(8, 1, 0);
+        player.characterRB.velocity = Vector3.zero;
+        EngineHost.Run(0.05f);
+        Assert.InRange(player.characterRB.velocity.y, 7f, 8f);
     }
 
     [Fact]
     public void TurbineSpinsAndLiftsBodiesInsideIt()
     {
-        var player = LoadAndJump("Level 2", 150, 0, 0.5f);
+        var player = LoadAndJump("Level 2", 150, 0, 1);
         var fan = Find<Turbine>().transform.GetChild(0);
         Quaternion before = fan.rotation;
-        EngineHost.Run(1.1f);
+        float rising = player.characterRB.velocity.y;
+        EngineHost.Run(0.25f);
+        // The body alone gets windForce 32 a second each second, less gravity.
+        Assert.InRange((player.characterRB.velocity.y - rising) / 0.25f, 20f, 24f);
+        EngineHost.Run(0.35f);
         Assert.True(player.transform.position.y > 4);
         Assert.NotEqual(before.z, fan.rotation.z);
     }

@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens from the current value to the target over the
 // duration, eased, advanced once a frame by the engine stand-in; OnComplete is called after the
-// last step, and a tween dies with its target.
+// last step, and a tween dies with its target or when killed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,6 +38,8 @@ namespace DG.Tweening
             tweens.Add(t);
             return t;
         }
+
+        internal static int Kill(UnityEngine.Object target) => tweens.RemoveAll(t => t.target == target);
 
         static void Update()
         {
@@ -110,6 +112,9 @@ namespace DG.Tweening
             float start = target.anchoredPosition.y;
             return DOTween.To(target, k => target.anchoredPosition = new Vector2(target.anchoredPosition.x, start + (endValue - start) * k), duration);
         }
+
+        /// <summary>Stops the target's tweens where they are, without their OnComplete.</summary>
+        public static int DOKill(this Component target) => DOTween.Kill(target);
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
