@@ -16,7 +16,8 @@ public class Grapple : MonoBehaviour
    
     
     /// <summary>
-    /// On a hit the grapple freezes in place and pulls the player to the spot.
+    /// On a hit of a tagged surface other than the ground, the grapple freezes in place and pulls
+    /// the player to the spot.
     /// </summary>
     private void OnCollisionEnter(Collision other)
     {
