@@ -38,7 +38,7 @@ public class LevelSelectUI : MonoBehaviour
         amountPerPage = rows * columns;
 
         // With 9 per page, 9 levels make 1 page and 10 make 2.
-        int numberOfPanels = Mathf.CeilToInt((float)numberOfLevels / (float)amountPerPage);
+        int numberOfPanels = Mathf.CeilToInt((float)numberOfLevels / amountPerPage);
 
         // GetInt gives 0 when there is no saved progress, so only level 1 starts unlocked.
         currentUnlockedLevels = PlayerPrefs.GetInt("level");
@@ -50,13 +50,13 @@ public class LevelSelectUI : MonoBehaviour
     {
         // This template copies the holder before PageSwiper is added, so pages get no PageSwiper
         // of their own. It is destroyed once all pages are built.
-        GameObject panel = Instantiate(levelHolder) as GameObject;
+        GameObject panel = Instantiate(levelHolder);
         var pageSwiper = levelHolder.AddComponent<PageSwiper>();
         pageSwiper.totalPages = numberOfPanels;
 
         for (int i = 1; i <= numberOfPanels; i++)
         {
-            GameObject newPanel = Instantiate(panel) as GameObject;
+            GameObject newPanel = Instantiate(panel);
             // Parenting to the canvas first with local values kept sets the page's scale; the
             // second call keeps that world pose under the holder.
             newPanel.transform.SetParent(thisCanvas.transform, false);
@@ -98,7 +98,7 @@ public class LevelSelectUI : MonoBehaviour
             // A 1-based level number that runs on across pages; the object name below uses the
             // index within the page.
             currentLevelCount++;
-            GameObject newIcon = Instantiate(levelIcon) as GameObject;
+            GameObject newIcon = Instantiate(levelIcon);
             newIcon.transform.SetParent(thisCanvas.transform, false);
             newIcon.transform.SetParent(parentObject.transform);
             newIcon.name = "Level-" + i;

@@ -55,9 +55,9 @@ public static class UIAnimator
     {
         // Needs a RectTransform on the object and a Canvas on it or a parent. Without a Canvas,
         // canvas is null and the next line throws.
-        RectTransform objectRT = gameObject.GetComponent<RectTransform>() as RectTransform;
-        Canvas canvas = gameObject.GetComponentInParent<Canvas>() as Canvas; 
-        RectTransform canvasRT = canvas.GetComponent<RectTransform>() as RectTransform;
+        RectTransform objectRT = gameObject.GetComponent<RectTransform>();
+        Canvas canvas = gameObject.GetComponentInParent<Canvas>();
+        RectTransform canvasRT = canvas.GetComponent<RectTransform>();
 
         // The resting position is captured before the object is moved off screen, because it is
         // the target the tween returns to.
@@ -148,13 +148,13 @@ public static class UIAnimator
     /// <param name="moveOutTo"></param>
     public static void MoveOut(GameObject gameObject, Ease easeType, float duration, UIDirections moveOutTo)
     {
-        RectTransform objectRT = gameObject.GetComponent<RectTransform>() as RectTransform;
+        RectTransform objectRT = gameObject.GetComponent<RectTransform>();
         // The world position is saved so Reset can put the object back after it has slid away. A
         // later MoveIn then reads its resting place from there.
         Vector3 originalPos = gameObject.transform.position;
 
-        Canvas canvas = gameObject.GetComponentInParent<Canvas>() as Canvas; 
-        RectTransform canvasRT = canvas.GetComponent<RectTransform>() as RectTransform;
+        Canvas canvas = gameObject.GetComponentInParent<Canvas>();
+        RectTransform canvasRT = canvas.GetComponent<RectTransform>();
 
         // The off-screen target is worked out the same way as in MoveIn; only the axis for the
         // chosen direction is replaced.
@@ -247,10 +247,10 @@ public static class UIAnimator
     {
         // Same as the overload above, except that the canvas is supplied by the caller instead of
         // being searched for among the parents.
-        RectTransform objectRT = gameObject.GetComponent<RectTransform>() as RectTransform;
+        RectTransform objectRT = gameObject.GetComponent<RectTransform>();
         Vector3 originalPos = gameObject.transform.position;
 
-        RectTransform canvasRT = canvas.GetComponent<RectTransform>() as RectTransform;
+        RectTransform canvasRT = canvas.GetComponent<RectTransform>();
 
         Vector3 outPos = gameObject.transform.position;
 
