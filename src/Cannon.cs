@@ -85,7 +85,7 @@ public class Cannon : MonoBehaviour
                 // Atan2(x, -y) in degrees turns the cannon to face the joystick; a stick pushed
                 // straight down (x 0, y -1) gives Atan2(0, 1) = 0°, so the cannon's up points
                 // down.
-                gameObject.transform.localEulerAngles = new Vector3(0, 0, Mathf.Atan2(player.input.joystick.Direction.x, -player.input.joystick.Direction.y) * 180 / 3.1415927f);
+                gameObject.transform.localEulerAngles = new Vector3(0, 0, Mathf.Atan2(player.input.joystick.Direction.x, -player.input.joystick.Direction.y) * 180 / Mathf.PI);
             }
         }
     }

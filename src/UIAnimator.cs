@@ -18,7 +18,7 @@ public static class UIAnimator
 
         gameObject.SetActive(true);
         
-        gameObject.transform.DOScale(new Vector3(1, 1, 1), duration).SetEase(easeType);
+        gameObject.transform.DOScale(Vector3.one, duration).SetEase(easeType);
         
     }
 
