@@ -32,7 +32,6 @@ public class OnGround : MovementState
         // Ray length is half the collider height plus 0.1, so it reaches just past the feet; the
         // inspector value is overwritten every check.
         distanceToGround = playerController._collider.bounds.extents.y + .1f;
-        Ray ray = new Ray(position, -Vector3.up);
         RaycastHit hit;
         grounded = Physics.Raycast(position, -Vector3.up, out hit, distanceToGround, groundLayer);
         if (grounded)

@@ -93,8 +93,6 @@ public class RopeController : MonoBehaviour
         playerController.isOnRope = true;
         
         
-        var sim = solver.simplices[contactBodyA];
-
         //Find closest attachpoint to the player
         int closestPointIndex = GetClosestAttachPointIndex();
         
@@ -155,7 +153,6 @@ public class RopeController : MonoBehaviour
             int particleIndex = playerAttachments[attachementIndex].particleGroup.particleIndices[0];
 
             int solverIndex = rope.solverIndices[particleIndex];
-            Vector3 particlePos = rope.GetParticlePosition(solverIndex);
 
             playerController.ConnectToRope(rope, solverIndex, attachementIndex);
         }
