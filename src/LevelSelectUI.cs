@@ -32,8 +32,8 @@ public class LevelSelectUI : MonoBehaviour
 
         // Adds one spacing because n icons need only n−1 gaps. Width 900, icon 200 and spacing 50
         // give (950)/(250) = 3.8, floored to 3.
-        int rows = Mathf.FloorToInt((panelDimensions.width + iconSpacing.x) / (iconDimensions.width + iconSpacing.x));
-        int columns = Mathf.FloorToInt((panelDimensions.height + iconSpacing.y) / (iconDimensions.height + iconSpacing.y));
+        int columns = Mathf.FloorToInt((panelDimensions.width + iconSpacing.x) / (iconDimensions.width + iconSpacing.x));
+        int rows = Mathf.FloorToInt((panelDimensions.height + iconSpacing.y) / (iconDimensions.height + iconSpacing.y));
 
         amountPerPage = rows * columns;
 
