@@ -14,7 +14,7 @@ public class OnSling : MovementState
         if (playerController.isOnRope)
         {
             playerController.DeconnectFromRope();
-            // The last ragdoll body is skipped, matching ResetVelocity in the controller.
+            // The last ragdoll body is skipped, as in MovementState.Jump.
             for (int i = 0; i < playerController.ragdollRBs.Length - 1; i++)
             {
                 playerController.ragdollRBs[i].AddForce(Force, ForceMode.Impulse);
