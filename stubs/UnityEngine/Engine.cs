@@ -401,14 +401,12 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width => 1080;
-        public static int height => 1920;
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
-        public Vector2 position;
         public TouchPhase phase;
     }
 
@@ -431,7 +429,7 @@ namespace UnityEngine
             if (index >= touchCount)
                 throw new ArgumentException("Index out of bounds.");
             var phase = pressed ? TouchPhase.Began : released ? TouchPhase.Ended : moved ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { position = pointer, phase = phase };
+            return new Touch { phase = phase };
         }
 
         internal static void Press(Vector2 p)

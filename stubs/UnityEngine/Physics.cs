@@ -29,7 +29,6 @@ namespace UnityEngine
     {
         public float mass = 1;
         public bool isKinematic;
-        public bool useGravity = true;
         public RigidbodyConstraints constraints;
         [SerializeField] Vector3 m_Velocity, m_AngularVelocity;
         [NonSerialized] List<(Vector3 value, ForceMode mode, bool torque)> forces = new List<(Vector3, ForceMode, bool)>();
@@ -49,7 +48,6 @@ namespace UnityEngine
         internal bool IsMoving => !Top.isKinematic;
 
         public Vector3 velocity { get => Top.m_Velocity; set => Top.m_Velocity = value; }
-        public Vector3 angularVelocity { get => Top.m_AngularVelocity; set => Top.m_AngularVelocity = value; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => Top.forces.Add((force, mode, false));
@@ -73,8 +71,7 @@ namespace UnityEngine
                     m_Velocity += dv;
             }
             forces.Clear();
-            if (useGravity)
-                m_Velocity += Physics.gravity * dt;
+            m_Velocity += Physics.gravity * dt;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) m_Velocity.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) m_Velocity.y = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) m_Velocity.z = 0;
@@ -180,15 +177,12 @@ namespace UnityEngine
     {
         public Collider collider;
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
-        public Collider collider;
-        public Transform transform => collider.transform;
     }
 
     public struct PhysicsScene
@@ -242,7 +236,6 @@ namespace UnityEngine
                 if (b.Contains(origin))
                     continue;
                 float near = 0, far = found ? hitInfo.distance : maxDistance;
-                var normal = Vector3.zero;
                 bool miss = false;
                 for (int i = 0; i < 3 && !miss; i++)
                 {
@@ -254,19 +247,14 @@ namespace UnityEngine
                     float t1 = (b.min[i] - origin[i]) / dir[i], t2 = (b.max[i] - origin[i]) / dir[i];
                     if (t1 > t2)
                         (t1, t2) = (t2, t1);
-                    if (t1 > near)
-                    {
-                        near = t1;
-                        normal = Vector3.zero;
-                        normal[i] = dir[i] > 0 ? -1 : 1;
-                    }
+                    near = Mathf.Max(near, t1);
                     far = Mathf.Min(far, t2);
                     miss = near > far;
                 }
                 if (miss)
                     continue;
                 found = true;
-                hitInfo = new RaycastHit { point = origin + dir * near, normal = normal, distance = near, collider = c };
+                hitInfo = new RaycastHit { point = origin + dir * near, distance = near };
             }
             return found;
         }

@@ -6,8 +6,7 @@ namespace UnityEngine.SceneManagement
 
     public struct CreateSceneParameters
     {
-        public LocalPhysicsMode localPhysicsMode;
-        public CreateSceneParameters(LocalPhysicsMode physicsMode) { localPhysicsMode = physicsMode; }
+        public CreateSceneParameters(LocalPhysicsMode physicsMode) { }
     }
 
     public struct Scene
@@ -15,7 +14,6 @@ namespace UnityEngine.SceneManagement
         internal SceneData data;
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
-        public bool IsValid() => data != null && data.loaded;
         public PhysicsScene GetPhysicsScene() => new PhysicsScene(data);
     }
 
